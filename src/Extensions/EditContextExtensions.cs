@@ -180,7 +180,7 @@ public static class EditContextExtensions
             inputs.Add(input);
     }
 
-    public static void DisposeAsyncValidatedInput(IAsyncValidatedInput input)
+    public static void DisposeAsyncValidatedInput(this IAsyncValidatedInput input)
     {
         if (input is null) return;
         foreach (var entry in _inputStore.ToArray())
