@@ -12,7 +12,7 @@ namespace Privivan.Blazor.Components
     /// Generated partial type that carries the shared using directives for the components in this
     /// namespace; it renders nothing.
     /// </summary>
-    public class _Imports : Microsoft.AspNetCore.Components.ComponentBase
+    public partial class _Imports
     {
     }
 }

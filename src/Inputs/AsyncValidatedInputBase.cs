@@ -10,7 +10,7 @@ namespace Privivan.Blazor.Components.Inputs;
 /// L'objectif de cette classe abstraite est de permettre l'héritage aux classes Inputbase asynchrone
 /// Cela va permettre d'avoir le control dans le RegisterAsyncValidatedInput de l'edit form
 /// </summary>
-public abstract class AsyncValidatedInputBase : ComponentBase, IAsyncValidatedInput
+public abstract class AsyncValidatedInputBase : ComponentBase, IAsyncValidatedInput, IDisposable
 {
     #region Properties
 
