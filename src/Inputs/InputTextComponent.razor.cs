@@ -210,6 +210,7 @@ namespace Privivan.Blazor.Components.Inputs
             builder.AddAttribute(7, "placeholder", Label);
             builder.AddAttribute(8, "autocomplete", AutoComplete);
             builder.AddAttribute(9, "class", FieldIdentifierCssClass);
+            builder.AddAttribute(9, "aria-invalid", AdditionalAttributes?.GetValueOrDefault("aria-invalid"));
             builder.AddAttribute(10, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, OnInput));
             // This sets the value to show; the onchange binder below writes back into
             // CurrentValue.
