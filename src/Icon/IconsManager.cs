@@ -7,6 +7,6 @@ namespace Privivan.Blazor.Components.Icon
     public static class IconsManager
     {
         public static MarkupString GetSvg(Icons icon)
-            => new($"<svg data-icon=\"{icon}\" viewBox=\"0 0 24 24\"></svg>");
+            => new($"<svg data-icon=\"{icon}\" width=\"1em\" height=\"1em\"></svg>");
     }
 }
