@@ -33,12 +33,17 @@ public sealed class CodeValidator : IAsyncFieldValidator
     {
         ValidationStart?.Invoke();
         FieldValidationStart?.Invoke(_code);
+        // The old message goes as the validation starts, so the synchronous check that runs now
+        // does not count it.
+        _messages.Clear(_code);
+        _editContext.NotifyValidationStateChanged();
         await Task.Delay(800);
 
-        _messages.Clear(_code);
         if (_value()?.StartsWith('0') == true)
+        {
             _messages.Add(_code, "A code can't start with 0 (the async validator's check).");
-        _editContext.NotifyValidationStateChanged();
+            _editContext.NotifyValidationStateChanged();
+        }
 
         FieldValidationEnd?.Invoke(_code);
         ValidationEnd?.Invoke();
