@@ -40,8 +40,9 @@ public static class EditContextExtensions
     
     public static async Task<bool> ValidateAsync(this EditContext editContext, params string[] fields)
     {
-        // With no registered async validators this is ordinary synchronous validation.
-        if (!_editContextStore.TryGetValue(editContext, out var validators)) return editContext.Validate();
+        // With no registered async validators this is ordinary synchronous validation of the named
+        // fields, or of the whole form when none are given.
+        if (!_editContextStore.TryGetValue(editContext, out var validators)) return editContext.Validate(fields);
 
         // States subscribe to ValidationEnd before Validate runs, so a validator that finishes
         // during Validate still completes its task.
