@@ -236,8 +236,8 @@ namespace Privivan.Blazor.Components.Inputs
             {
                 builder.OpenElement(20, "div");
                 builder.AddAttribute(21, "class", "icon left");
-                builder.OpenElement(22, "Loader");
-                builder.CloseElement();
+                builder.OpenComponent<Loader>(22);
+                builder.CloseComponent();
                 builder.CloseElement();
             }
 
