@@ -11,6 +11,7 @@ namespace Privivan.Blazor.Components.ToggleSwitches
     public class ToggleSwitchText : ComponentBase
     {
         bool _value;
+        readonly string _checkboxId = $"slider-checkbox-{Guid.NewGuid()}";
         [Parameter]
         public string DisableText { get; set; }
         [Parameter]
@@ -68,15 +69,15 @@ namespace Privivan.Blazor.Components.ToggleSwitches
             builder.AddAttribute(3, "style", $"width:{WidthSliderString}height:{HeightSliderString}");
             builder.OpenElement(4, "input");
             builder.AddAttribute(5, "type", "checkbox");
-            // The id is fixed, so several instances on one page share it and each inner label's
-            // "for" points at the first matching checkbox in the document.
-            builder.AddAttribute(6, "id", "slider-checkbox");
+            // The id is unique to this instance, so the inner label's "for" points at its own
+            // checkbox even with several switches on one page.
+            builder.AddAttribute(6, "id", _checkboxId);
             builder.AddAttribute(7, "checked", BindConverter.FormatValue(Value));
             builder.AddAttribute(8, "onchange", EventCallback.Factory.CreateBinder(this, newValue => Value = newValue, Value));
             builder.SetUpdatesAttributeName("checked");
             builder.CloseElement();
             builder.OpenElement(9, "label");
-            builder.AddAttribute(10, "for", "slider-checkbox");
+            builder.AddAttribute(10, "for", _checkboxId);
             builder.AddAttribute(11, "class", "slider-button");
             builder.AddAttribute(12, "style", $"width:{WidthButtonString}height:{HeightButtonString}");
             builder.CloseElement();
