@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 namespace Privivan.Blazor.Components.Inputs
 {
 
-    public class InputSelectComponent : ComponentBase
+    public class InputSelectComponent : ComponentBase, IDisposable
     {
         #region Fields
         private readonly string _id = Guid.NewGuid().ToString();
@@ -295,6 +295,11 @@ namespace Privivan.Blazor.Components.Inputs
                 (JSRuntime as IJSInProcessRuntime)?.InvokeVoid("blurInput", _id);
             }
         }
+
+        /// <summary>
+        /// Releases the reference given to JS, so a removed select can no longer be called from script.
+        /// </summary>
+        public void Dispose() => _objRef?.Dispose();
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
