@@ -34,9 +34,9 @@ public static class InputHelper
     {
         var wasConverted = true;
         if (source is null) result = new Dictionary<string, object>();
-        else if (source is Dictionary<string, object> result1)
+        else if (source is Dictionary<string, object> dictionary)
         {
-            result = result1;
+            result = dictionary;
             wasConverted = false; // already a dictionary, no conversion/copy done
         }
         else
