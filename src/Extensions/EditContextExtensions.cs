@@ -2,7 +2,6 @@ using System.Collections;
 using Microsoft.AspNetCore.Components.Forms;
 using Privivan.Blazor.Components.Interfaces;
 using System.Reflection;
-using System.Runtime.InteropServices;
 
 namespace Privivan.Blazor.Components.Extensions;
 
@@ -87,11 +86,11 @@ public static class EditContextExtensions
     // This seems really inefficient but Blazor's EditContext does not
     // expose a method to clear all messages, we could use message.Clear
     // on the selected ValidationMessageStore's but not on the EditContext itself
-    private static object GetFieldValue(Type type, object instance, string fieldName, ref ReflectionOptions options)
+    private static object GetFieldValue(Type type, object instance, string fieldName, BindingFlags bindingFlags)
     {
         // Throws when the named private field is absent, since the null-forgiving dereference
         // follows.
-        var fieldInfo = type.GetField(fieldName, options.bindingFlags);
+        var fieldInfo = type.GetField(fieldName, bindingFlags);
 
         return fieldInfo!.GetValue(instance);
     }
@@ -102,18 +101,17 @@ public static class EditContextExtensions
     {
         // EditContext's field states and their message stores are private, so reflection reaches
         // them by name; a framework change to those names breaks this.
-        ReflectionOptions options;
-        options.bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        var fieldStates = GetFieldValue(typeof(EditContext), editContext, "_fieldStates", ref options);
+        var bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        var fieldStates = GetFieldValue(typeof(EditContext), editContext, "_fieldStates", bindingFlags);
         if (fieldStates is null) return;
         var method = typeof(HashSet<ValidationMessageStore>)
             .GetMethod("Clear",
-                options.bindingFlags);
+                bindingFlags);
         foreach (DictionaryEntry valueEntry in fieldStates as IDictionary)
         {
             if (valueEntry.Value is null) continue;
             var messageStores = GetFieldValue(valueEntry.Value.GetType(),
-                valueEntry.Value, "_validationMessageStores", ref options);
+                valueEntry.Value, "_validationMessageStores", bindingFlags);
             if (messageStores is null) continue;
             // Each store is cleared first, then the set linking it to the field, so the field no
             // longer references any store.
@@ -340,11 +338,5 @@ public static class EditContextExtensions
         {
             return pendingValidation.ValidatorCount;
         }
-    }
-
-    [StructLayout(LayoutKind.Auto)]
-    private struct ReflectionOptions
-    {
-        public BindingFlags bindingFlags;
     }
 }
